@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Configuration;
 using System.Diagnostics;
 using System.Globalization;
+using System.IO;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using DevExpress.XtraEditors;
@@ -71,7 +72,7 @@ namespace SDKSupplier
 
         protected override IOptionsPage GetOptionsPageImpl()
         {
-            return null;
+            return new RS.RSOptionsForm(preferences, client);
         }
 
         protected override void SetState_OptionsImpl(string argValue)
@@ -322,6 +323,8 @@ namespace SDKSupplier.RS
 
         public override void Load(string path = null)
         {
+            string file = Path.Combine(path ?? PreferencesFolder, IniFileName);
+            LoadFromString(File.Exists(file) ? File.ReadAllText(file) : string.Empty);
         }
 
         public override void LoadFromString(string data)
@@ -335,6 +338,11 @@ namespace SDKSupplier.RS
 
         public override void Save()
         {
+            lock (LockObj)
+            {
+                WriteIniSection(Path.Combine(PreferencesFolder, IniFileName), GetSupplierName(),
+                                AccessTokenKey + "=" + Token + "\r\n" + RegionKey + "=" + Region + "\r\n");
+            }
         }
     }
 
