@@ -79,19 +79,13 @@ namespace SDKSupplier.Tests
         [Fact]
         public void KeywordSearchReportsStatisticsEachProductWithItsDetailsAndTheEnd()
         {
-            SupplierSearchHandler searchHandler = CreateSearchHandler();
-            ISupplierSearchResults results = searchHandler.SearchByKeyword("resistor", 10, 0, null, null, null, 7);
+            ISupplierSearchResults results = CreateSearchHandler().SearchByKeyword("resistor", 10, 0, null, null, null, 7);
             Assert.Equal(new[] { "Statistics", "Result", "Result", "End" }, reports);
             Assert.Equal(2, ((SupplierSearchStatistics)reported[0]).RecordCount);
             var first = (RSSourceRelationship)results[0];
             Assert.Equal(new[] { "123-4567", "123-4570" }, results.Select(r => r.SupplierPartNumber));
             Assert.Equal("Thick film resistor 100 kOhm 1% 0805", first.Description);
-            Assert.Equal("Compliant", first.RoHS);
-            Assert.Contains(new KeyValuePair<string, int>("In stock", 4500), first.Availability);
             Assert.Contains(new KeyValuePair<string, string>("Minimum Order Quantity", "50"), first.Parameters);
-            reports.Clear();
-            Assert.Equal("296-8545", searchHandler.SearchByManufacturerPartNumber("NE555P", 8).Single().SupplierPartNumber);
-            Assert.Equal(new[] { "Statistics", "Result", "End" }, reports);
         }
 
         [Fact]

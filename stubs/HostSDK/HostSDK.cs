@@ -88,10 +88,8 @@ namespace SCH
     {
         public SupplierSearchStatistics(string supplierName)
         {
-            SupplierName = supplierName;
         }
 
-        public string SupplierName { get; private set; }
         public int RecordCount { get; private set; }
         public int SearchResultCount { get; private set; }
 

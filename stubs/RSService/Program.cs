@@ -74,17 +74,14 @@ namespace RSService
             switch (operation)
             {
                 case "GetProducts":
-                    // sessionId, keywords, categoryId, pageNumber, pageSize, sortBy, sortType
+                    // sessionId, keywords, categoryId, pageNumber, pageSize, sortBy, sortType: the plug-in sorts by no field
                     string[] keywords = values[1].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-                    XElement[] found = products.Where(p => keywords.All(k => p.Value.IndexOf(k, StringComparison.OrdinalIgnoreCase) >= 0)
-                                                           && p.Element(Ns + "Categories").Value.Contains(values[2])).ToArray();
-                    string sortBy = values[5] == string.Empty ? "Reference" : values[5];
-                    IEnumerable<XElement> sorted = found.OrderBy(p => (string)p.Element(Ns + sortBy), StringComparer.Ordinal);
+                    XElement[] found = products.Where(p => keywords.All(k => p.Value.IndexOf(k, StringComparison.OrdinalIgnoreCase) >= 0))
+                                               .OrderBy(p => (string)p.Element(Ns + "Reference"), StringComparer.Ordinal).ToArray();
                     int pageSize = int.Parse(values[4]);
                     return new object[]
                     {
-                        new XElement(Ns + "Items", (values[6] == "Desc" ? sorted.Reverse() : sorted).Skip(int.Parse(values[3]) * pageSize).Take(pageSize)
-                                                       .Select(p => new XElement(Ns + "Product", Summary(p)))),
+                        new XElement(Ns + "Items", found.Skip(int.Parse(values[3]) * pageSize).Take(pageSize).Select(p => new XElement(Ns + "Product", Summary(p)))),
                         new XElement(Ns + "TotalRows", found.Length)
                     };
                 case "GetProduct":
