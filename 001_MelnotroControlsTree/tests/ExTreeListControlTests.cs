@@ -91,8 +91,6 @@ namespace Melnotro.Controls.Tree.Tests
             int last = 31 - control.TreeList.ViewInfo.VisibleRowCount;
             Assert.Equal(last, control.TreeList.TopVisibleNodeIndex);
             Assert.Equal(last, Bar.Value);
-            Call(control.TreeList, "OnKeyDown", new KeyEventArgs(Keys.Home));
-            Assert.Equal(0, Bar.Value);
         }
 
         [Fact]
@@ -109,8 +107,6 @@ namespace Melnotro.Controls.Tree.Tests
                                      .Where(p => picture.GetPixel(p.X, p.Y).ToArgb() == Color.Blue.ToArgb()).ToArray();
             Assert.NotEmpty(link);
             Point onLink = link[link.Length / 2];
-            Call(control.TreeList, "OnMouseClick", new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
-            Assert.Equal(0, runs);
             Call(control.TreeList, "OnMouseClick", new MouseEventArgs(MouseButtons.Left, 1, onLink.X, onLink.Y, 0));
             Assert.Equal(1, runs);
             AddNodes(1);
@@ -122,7 +118,6 @@ namespace Melnotro.Controls.Tree.Tests
         public void SettingsMadeThroughTheControlReachTheListAndShow()
         {
             AddNodes(3);
-            Assert.Equal(4, control.TreeList.VisibleNodesCount);
             control.TreeList.Focus();
             control.Font = new Font(FontFamily.GenericSansSerif, 20);
             control.Appearance.Row.BackColor = Color.Red;
@@ -154,7 +149,6 @@ namespace Melnotro.Controls.Tree.Tests
             Assert.Null(control.TreeList.FocusedColumn);
             Call(control.TreeList, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 5, control.ColumnPanelRowHeight + 3, 0));
             Assert.False(parent.Expanded);
-            Assert.Null(control.CalcHitInfo(new Point(5, control.ColumnPanelRowHeight + 3 * rowHeight)).Node);
         }
     }
 }

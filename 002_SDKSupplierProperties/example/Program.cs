@@ -49,22 +49,18 @@ namespace SDKSupplier.Example
         private static void Print(uint handle, string kind, object data)
         {
             var result = data as SupplierSourceRelationship;
-            var statistics = data as SupplierSearchStatistics;
             if (result != null)
             {
-                Console.WriteLine("Result: {0} | {1} {2} | {3} | RoHS {4} | {5} | photo {6}", result.SupplierPartNumber, result.ManufacturerName,
-                                  result.ManufacturerPartNumber, result.Category, result.RoHS, result.Description, result.ProductPhotoURL);
-                Console.WriteLine("  price: {0} {1}; availability: {2}", string.Join(", ", result.Pricing.Select(p => p.Key + " x " + p.Value)),
-                                  result.Currency, string.Join(", ", result.Availability.Select(a => a.Key + " " + a.Value)));
-                Console.WriteLine("  " + string.Join("; ", result.Parameters.Select(p => p.Key + ": " + p.Value)));
-            }
-            else if (statistics != null)
-            {
-                Console.WriteLine("Statistics: {0} records found, {1} asked", statistics.RecordCount, statistics.SearchResultCount);
+                Console.WriteLine("Result: {0} | {1} {2} | {3} | RoHS {4} | {5} | {6} {7} | {8}", result.SupplierPartNumber, result.ManufacturerName,
+                                  result.ManufacturerPartNumber, result.Category, result.RoHS, result.Description, result.Currency,
+                                  string.Join(", ", result.Pricing.Select(p => p.Key + " x " + p.Value).Concat(result.Availability.Select(a => a.Key + " " + a.Value))),
+                                  string.Join("; ", result.Parameters.Select(p => p.Key + ": " + p.Value)));
             }
             else
             {
-                Console.WriteLine(kind + (data == null ? string.Empty : ": " + data));
+                var statistics = data as SupplierSearchStatistics;
+                Console.WriteLine(kind + (statistics != null ? ": " + statistics.RecordCount + " found, " + statistics.SearchResultCount + " asked"
+                                                             : data == null ? string.Empty : ": " + data));
             }
         }
 

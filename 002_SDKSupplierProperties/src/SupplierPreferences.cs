@@ -11,8 +11,7 @@ namespace SupplierPreferences
     /// </summary>
     public abstract class SupplierPreferences
     {
-        /// <param name="preferencesFolder">null for the user's integrated library preferences folder</param>
-        /// <param name="subFolder">a folder below it, or null</param>
+        /// <param name="preferencesFolder">null for the user's integrated library preferences</param>
         protected SupplierPreferences(IClient client, string preferencesFolder, string subFolder)
         {
             PreferencesFolder = Path.Combine(preferencesFolder ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData),

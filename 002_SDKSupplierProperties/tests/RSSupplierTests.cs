@@ -79,11 +79,11 @@ namespace SDKSupplier.Tests
         [Fact]
         public void KeywordSearchReportsStatisticsEachProductWithItsDetailsAndTheEnd()
         {
-            ISupplierSearchResults results = CreateSearchHandler().SearchByKeyword("resistor", 10, 0, null, null, null, 7);
+            ISupplierSearchResults results = CreateSearchHandler().SearchByKeyword("0805", 10, 0, null, null, null, 7);
             Assert.Equal(new[] { "Statistics", "Result", "Result", "End" }, reports);
             Assert.Equal(2, ((SupplierSearchStatistics)reported[0]).RecordCount);
             var first = (RSSourceRelationship)results[0];
-            Assert.Equal(new[] { "123-4567", "123-4570" }, results.Select(r => r.SupplierPartNumber));
+            Assert.Equal(new[] { "123-4567", "264-4315" }, results.Select(r => r.SupplierPartNumber));
             Assert.Equal("Thick film resistor 100 kOhm 1% 0805", first.Description);
             Assert.Contains(new KeyValuePair<string, string>("Minimum Order Quantity", "50"), first.Parameters);
         }

@@ -14,7 +14,7 @@ using DevExpress.XtraEditors.Repository;
 
 namespace DevExpress.LookAndFeel
 {
-    public enum LookAndFeelStyle { Flat, UltraFlat, Style3D }
+    public enum LookAndFeelStyle { Flat, Style3D }
 
     public class UserLookAndFeel
     {
@@ -134,10 +134,7 @@ namespace DevExpress.XtraEditors.Controls
     {
         public EditorButton(ButtonPredefines kind)
         {
-            Kind = kind;
         }
-
-        public ButtonPredefines Kind { get; private set; }
     }
 }
 

@@ -1,7 +1,6 @@
 // Stand-in for the DevExpress tree list (the control vendor's library, which no registry here
-// serves): only the members this project calls. It holds a node tree, paints the visible rows of
-// its columns under a caption panel, scrolls on the wheel and keys, focuses and expands on click
-// and answers hit tests; its own scroll bar is left to the caller.
+// serves): only the members this project calls. It holds a node tree, paints its visible rows,
+// scrolls on the wheel and keys, focuses and expands on click and answers hit tests.
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -471,10 +470,6 @@ namespace DevExpress.XtraTreeList
                 TextRenderer.DrawText(graphics, Convert.ToString(node.GetValue(column)), Font, cell, foreColor,
                                       TextFormatFlags.VerticalCenter | TextFormatFlags.EndEllipsis | TextFormatFlags.NoPrefix);
                 left += column.Width;
-            }
-            if (node == FocusedNode && Focused && OptionsView.FocusRectStyle != DrawFocusRectStyle.None)
-            {
-                ControlPaint.DrawFocusRectangle(graphics, bounds);
             }
         }
 

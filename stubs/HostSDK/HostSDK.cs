@@ -225,8 +225,7 @@ namespace SCH
     }
 
     /// <summary>
-    /// An options page that the host's preferences dialog shows; the host calls the public
-    /// members, a page overrides the Impl ones.
+    /// An options page of the host's preferences dialog: the host calls the public members.
     /// </summary>
     public class SupplierOptionsForm : UserControl, IOptionsPage
     {
