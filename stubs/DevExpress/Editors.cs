@@ -96,6 +96,11 @@ namespace DevExpress.XtraEditors
 
     public class LabelControl : Label
     {
+        public LabelControl()
+        {
+            AutoSize = true;
+        }
+
         public AppearanceObject Appearance { get; } = new AppearanceObject();
     }
 
