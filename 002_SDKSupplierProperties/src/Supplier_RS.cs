@@ -67,7 +67,7 @@ namespace SDKSupplier
 
         protected override string DoGetSearchUrl(string partNumber)
         {
-            return string.Format("http://fr.rs-online.com/web/c/?searchTerm={0}", partNumber);
+            return string.Format("http://fr.rs-online.com/web/c/?searchTerm={0}", Uri.EscapeDataString(partNumber));
         }
 
         protected override IOptionsPage GetOptionsPageImpl()
@@ -140,7 +140,7 @@ namespace SDKSupplier.RS
                 return;
             }
 
-            prevSettingsSpecialKeySoftwareMelnotroAppDXP = prevSettingsSpecialKeySoftwareMelnotroAppDXP + "\\Preferences\\IntegratedLibrary\\TME";
+            prevSettingsSpecialKeySoftwareMelnotroAppDXP = prevSettingsSpecialKeySoftwareMelnotroAppDXP + "\\Preferences\\IntegratedLibrary";
             preferences.Load(prevSettingsSpecialKeySoftwareMelnotroAppDXP);
         }
     }
@@ -366,10 +366,10 @@ namespace SDKSupplier.RS
             try
             {
                 this.CheckSession();
-                var rs = new RSServiceProxy.RS();
+                using var rs = new RSServiceProxy.RS();
                 var product = rs.GetProduct(this.userToken, argSupplierPartNumber, false, false);
-                var rssourceRelationship = new RSSourceRelationship(product);
-                base.ReportSearchResult(new RSSourceRelationship(product, rs.GetExtendedProductInfo(userToken, product.Reference)), argHandle);
+                var rssourceRelationship = new RSSourceRelationship(product, rs.GetExtendedProductInfo(userToken, product.Reference));
+                base.ReportSearchResult(rssourceRelationship, argHandle);
                 base.ReportSearchCompleted(argHandle, true);
                 supplierSourceRelationship = rssourceRelationship;
             }
@@ -398,7 +398,7 @@ namespace SDKSupplier.RS
                 }
                 var tickCount = (uint)Environment.TickCount;
                 var pageNumber = argStartRecord/argRecordCount;
-                var rs = new RSServiceProxy.RS();
+                using var rs = new RSServiceProxy.RS();
                 var productsList = rs.GetProducts(this.userToken, argKeywords, string.Empty, pageNumber, argRecordCount, string.Empty, SortByType.Asc);
                 if ((productsList == null) || (productsList.Items.Length == 0))
                 {
@@ -449,7 +449,7 @@ namespace SDKSupplier.RS
 
         public void CheckSession()
         {
-            var rs = new RSServiceProxy.RS();
+            using var rs = new RSServiceProxy.RS();
             if (!string.IsNullOrEmpty(userToken) && rs.IsValidCredential(userToken))
                 return;
 

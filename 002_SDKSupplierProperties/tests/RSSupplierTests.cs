@@ -170,8 +170,8 @@ namespace SDKSupplier.Tests
         public void SettingsOfThePreviousVersionAreLoaded()
         {
             string previous = Path.Combine(folder, "previous");
-            Directory.CreateDirectory(Path.Combine(previous, "Preferences", "IntegratedLibrary", "TME"));
-            File.WriteAllText(Path.Combine(previous, "Preferences", "IntegratedLibrary", "TME", RSPreferences.IniFileName),
+            Directory.CreateDirectory(Path.Combine(previous, "Preferences", "IntegratedLibrary"));
+            File.WriteAllText(Path.Combine(previous, "Preferences", "IntegratedLibrary", RSPreferences.IniFileName),
                               "[RS-Components]\r\nAccessToken=RS_ACCESS_TOKEN_DE\r\nRegion=Germany\r\n");
             var client = new Client();
             Supplier supplier = CreateSupplier(client);
