@@ -348,7 +348,7 @@ namespace SDKSupplier.RS
 
     public class RSSearchHandler : SupplierSearchHandler
     {
-        private const int RowLimit = 0x32;
+        private const int RowLimit = 50;
         private RSPreferences preferences;
         private DateTime loginTime;
         private int timeout;
@@ -392,9 +392,9 @@ namespace SDKSupplier.RS
             try
             {
                 this.CheckSession();
-                if (argRecordCount > 50)
+                if (argRecordCount > RowLimit)
                 {
-                    argRecordCount = 50;
+                    argRecordCount = RowLimit;
                 }
                 var tickCount = (uint)Environment.TickCount;
                 var pageNumber = argStartRecord/argRecordCount;
