@@ -134,14 +134,14 @@ namespace SDKSupplier.RS
                 return;
             }
 
-            string prevSettingsSpecialKeySoftwareMelnotroAppDXP = clientApi.GetPrevSettings_SpecialKey_SoftwareMelnotroAppDXP(previousVersionIndex);
-            if (string.IsNullOrEmpty(prevSettingsSpecialKeySoftwareMelnotroAppDXP))
+            string previousSettingsFolder = clientApi.GetPrevSettings_SpecialKey_SoftwareMelnotroAppDXP(previousVersionIndex);
+            if (string.IsNullOrEmpty(previousSettingsFolder))
             {
                 return;
             }
 
-            prevSettingsSpecialKeySoftwareMelnotroAppDXP = prevSettingsSpecialKeySoftwareMelnotroAppDXP + "\\Preferences\\IntegratedLibrary";
-            preferences.Load(prevSettingsSpecialKeySoftwareMelnotroAppDXP);
+            previousSettingsFolder = previousSettingsFolder + "\\Preferences\\IntegratedLibrary";
+            preferences.Load(previousSettingsFolder);
         }
     }
 
@@ -168,9 +168,9 @@ namespace SDKSupplier.RS
             comboBoxRegion.Properties.Items.Add(new ComboboxItem("France", "RS_ACCESS_TOKEN_FR"));
             foreach (var item in comboBoxRegion.Properties.Items)
             {
-                var item1 = item as ComboboxItem;
-                if (item1 != null)
-                    if (item1.Name.Equals(preferences.Region) || item1.Value.Equals(preferences.Region))
+                var comboboxItem = item as ComboboxItem;
+                if (comboboxItem != null)
+                    if (comboboxItem.Name.Equals(preferences.Region) || comboboxItem.Value.Equals(preferences.Region))
                     {
                         comboBoxRegion.SelectedItem = item;
                         break;
