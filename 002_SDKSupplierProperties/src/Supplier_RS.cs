@@ -362,7 +362,6 @@ namespace SDKSupplier.RS
 
         public override ISupplierSourceRelationship SearchBySupplierPartNumber(string argSupplierPartNumber, ITransportSet argSkipOptions, uint argHandle)
         {
-            ISupplierSourceRelationship supplierSourceRelationship;
             try
             {
                 this.CheckSession();
@@ -371,14 +370,13 @@ namespace SDKSupplier.RS
                 var rssourceRelationship = new RSSourceRelationship(product, rs.GetExtendedProductInfo(userToken, product.Reference));
                 base.ReportSearchResult(rssourceRelationship, argHandle);
                 base.ReportSearchCompleted(argHandle, true);
-                supplierSourceRelationship = rssourceRelationship;
+                return rssourceRelationship;
             }
             catch (Exception exception)
             {
                 base.ReportSearchError(exception.Message, argHandle);
-                supplierSourceRelationship = null;
+                return null;
             }
-            return supplierSourceRelationship;
         }
 
         public override ISupplierSearchResults SearchByManufacturerPartNumber(string argManufacturerPartNumber, uint argHandle)
@@ -388,7 +386,6 @@ namespace SDKSupplier.RS
 
         public override ISupplierSearchResults SearchByKeyword(string argKeywords, int argRecordCount, int argStartRecord, ITransportSet argSearchFilters, object argCategory, object argParametricFilters, uint argHandle)
         {
-            ISupplierSearchResults results;
             try
             {
                 this.CheckSession();
@@ -432,14 +429,13 @@ namespace SDKSupplier.RS
                     Application.DoEvents();
                 }
                 base.ReportEndSearchByKeyWord(argHandle);
-                results = list;
+                return list;
             }
             catch (Exception exception)
             {
                 base.ReportSearchError(exception.Message, argHandle);
-                results = null;
+                return null;
             }
-            return results;
         }
 
         public override ISupplierCategoryParameters GetCategoryParameters(ISupplierCategory argCategory, uint argHandle)
